@@ -25,7 +25,7 @@ public class CameraScript : MonoBehaviour
 
 	public void ToggleScreenFade()
 	{
-		StopCoroutine(FadeShowScreen());
+		StopAllCoroutines();
 		StartCoroutine(FadeShowScreen());
 	}
 

@@ -11,12 +11,13 @@ public class DoorScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears the room only when the player enters and no object tagged Monster remains; touching
-    /// the door earlier does nothing.
+    /// Clears the room only when the player enters and no object tagged Monster remains; while
+    /// monsters remain, the player is warned instead.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
         //Only clear room if the player has crossed to the door, and there are no monsters remaining.
         if (other.tag == "Player" && GameObject.FindGameObjectsWithTag("Monster").Length == 0) gameManager.ClearRoom();
+        else if (other.tag == "Player") gameManager.RemainingEnemies();
     }
 }

@@ -103,7 +103,6 @@ public class GameManager : MonoBehaviour
         camera.ToggleScreenFade();
         yield return new WaitForSeconds(2);
 
-        camera.ToggleScreenFade();
         player.GetComponent<CharacterScript>().canMove = true;
         isLoading = false;
     }

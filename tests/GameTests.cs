@@ -147,8 +147,23 @@ public class GameTests
 		Assert.True(element == null);
 		Assert.Equal(1, Count("Element"));
 		Assert.Equal(-4, Player.transform.position.x);
-		Run("wait 2", "hold Horizontal 1", "wait 0.5");
+		Run("wait 2.1");
+		Assert.Equal(0, Alpha);
+		Run("wait 10", "hold Horizontal 1", "wait 0.5");
+		Assert.Equal(0, Alpha);
 		Assert.True(Player.transform.position.x > -4);
+	}
+
+	[Fact]
+	public void DoorWithMonstersLeftWarnsAndClearsNothing()
+	{
+		StartGame();
+		Spawn(-6);
+		Run("hold Horizontal 1", "wait 2.6", "hold Horizontal 0");
+		Assert.Equal(0, Manager.roomsCleared);
+		Assert.True(Manager.remainingEnemiesText.activeSelf);
+		Run("wait 3");
+		Assert.False(Manager.remainingEnemiesText.activeSelf);
 	}
 
 	[Fact]
