@@ -195,20 +195,21 @@ namespace UnityEngine
 		}
 
 		static IEnumerable<MonoBehaviour> Scripts(GameObject g) => g.components.OfType<MonoBehaviour>();
+		static MonoBehaviour[] Live() => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(Scripts).ToArray();
 
 		static void Send(MonoBehaviour m, string message, params object[] args) =>
 			m.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(m, args);
 
 		static void Call(string message)
 		{
-			foreach (var m in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(Scripts).ToArray())
+			foreach (var m in Live())
 				if (m.started && m.gameObject.activeInHierarchy) Send(m, message);
 		}
 
 		public static void Frame()
 		{
 			frame++;
-			foreach (var m in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(Scripts).Where(m => !m.started).ToArray())
+			foreach (var m in Live().Where(m => !m.started))
 			{
 				m.started = true;
 				Send(m, "Start");
