@@ -155,6 +155,7 @@ public static class Play
 	// sprite, and health bars.
 	static GameObject Character(string tag, CharacterType type, float health, int damage, GameObject hit, GameObject death)
 	{
+		var human = type == CharacterType.HUMAN;
 		var body = Make(tag, tag);
 		body.AddComponent<Rigidbody>();
 		body.AddComponent<Collider>().size = new Vector3(1, 2, 1);
@@ -162,8 +163,8 @@ public static class Play
 		c.source = body.AddComponent<AudioSource>();
 		c.playerControlled = type;
 		c.characterHealth = c.maxHealth = health;
-		c.horizontalWalkSpeed = type == CharacterType.HUMAN ? 4 : 1.5f;
-		c.verticalWalkSpeed = type == CharacterType.HUMAN ? 3 : 1;
+		c.horizontalWalkSpeed = human ? 4 : 1.5f;
+		c.verticalWalkSpeed = human ? 3 : 1;
 		c.flipSpeed = 18;
 		c.attackStartUpTime = 0.1f;
 		c.attackActiveTime = 0.2f;
@@ -176,7 +177,7 @@ public static class Play
 		reach.isTrigger = true;
 		reach.size = new Vector3(1.5f, 2, 1);
 		var attack = c.attackHitbox.AddComponent<AttackHitboxScript>();
-		attack.playerOwned = type == CharacterType.HUMAN;
+		attack.playerOwned = human;
 		attack.attackDamage = damage;
 		c.attackHitbox.SetActive(false);
 		c.healthBarFull = Make("HealthBarFull", at: new Vector3(0, 2.5f, 0), parent: body).AddComponent<Image>();

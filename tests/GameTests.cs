@@ -18,12 +18,16 @@ public class GameTests
 	static CharacterScript Player => GameObject.FindGameObjectWithTag("Player").GetComponent<CharacterScript>();
 	static GameManager Manager => GameObject.FindGameObjectWithTag("MainCamera").GetComponent<GameManager>();
 	static float Alpha => Manager.camera.blackScreen.color.a;
+	static string Leaderboard => Named("LeaderboardText").GetComponent<Text>().text;
 
 	static void StartGame()
 	{
 		Play.Start();
 		Run("press Space", "type Bob", "press Return", "wait 0.04");
 	}
+
+	// From the spawn, 10 units along x, into the door.
+	static void WalkToDoor() => Run("hold Horizontal 1", "wait 2.6", "hold Horizontal 0");
 
 	// A monster placed as GameManager places them.
 	static CharacterScript Spawn(float x) =>
@@ -35,7 +39,7 @@ public class GameTests
 		PlayerPrefs.SetInt("HighScore", 3);
 		PlayerPrefs.SetString("HighScoreName", "Ann");
 		Play.Start();
-		Assert.Equal("Best Run: Ann: 3", Named("LeaderboardText").GetComponent<Text>().text);
+		Assert.Equal("Best Run: Ann: 3", Leaderboard);
 		Run("press Space");
 		Assert.True(Named("NameEntryScreen").activeSelf);
 		Assert.False(Named("TitleScreen").activeSelf);
@@ -52,9 +56,9 @@ public class GameTests
 		PlayerPrefs.SetInt("HighScore", 3);
 		Play.Start();
 		Run("press F12");
-		Assert.Equal("Game Records Cleared!", Named("LeaderboardText").GetComponent<Text>().text);
+		Assert.Equal("Game Records Cleared!", Leaderboard);
 		Play.Start();
-		Assert.Equal("", Named("LeaderboardText").GetComponent<Text>().text);
+		Assert.Equal("", Leaderboard);
 		Run("wait 2.5", "press Escape");
 		Assert.False(Play.quit);
 		Run("wait 0.5", "press Escape");
@@ -137,7 +141,8 @@ public class GameTests
 		StartGame();
 		Object.Instantiate(Manager.enemies[0].GetComponent<CharacterScript>().drops[0], new Vector3(0, 0, -3), Quaternion.identity);
 		var element = GameObject.FindGameObjectWithTag("Element");
-		Run("hold Horizontal 1", "wait 2.6", "hold Horizontal 0", "wait 0.1");
+		WalkToDoor();
+		Run("wait 0.1");
 		Assert.Equal(1, Manager.roomsCleared);
 		Assert.Equal("Rooms Cleared: 0", Manager.roomsClearedText.text);
 		Assert.True(Alpha > 0);
@@ -159,7 +164,7 @@ public class GameTests
 	{
 		StartGame();
 		Spawn(-6);
-		Run("hold Horizontal 1", "wait 2.6", "hold Horizontal 0");
+		WalkToDoor();
 		Assert.Equal(0, Manager.roomsCleared);
 		Assert.True(Manager.remainingEnemiesText.activeSelf);
 		Run("wait 3");
@@ -171,7 +176,8 @@ public class GameTests
 	{
 		StartGame();
 		Manager.roomsToWin = 1;
-		Run("hold Horizontal 1", "wait 2.6", "hold Horizontal 0", "wait 2.1");
+		WalkToDoor();
+		Run("wait 2.1");
 		Assert.Equal(1, Manager.roomsCleared);
 		Assert.Equal(0, Count("Monster"));
 		Assert.True(Player.transform.position.x > 4);
@@ -195,7 +201,7 @@ public class GameTests
 		Assert.Equal(1, Application.loadedLevel);
 		Run("wait 0.6");
 		Assert.Equal(0, Application.loadedLevel);
-		Assert.Equal("Best Run: Bob: 2", Named("LeaderboardText").GetComponent<Text>().text);
+		Assert.Equal("Best Run: Bob: 2", Leaderboard);
 	}
 
 	[Fact]
