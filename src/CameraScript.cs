@@ -35,12 +35,12 @@ public class CameraScript : MonoBehaviour
 		// anything else fades to clear.
 		if (blackScreen.color.a <= 0)
 		{
-			while (blackScreen.color.a < 255) 
+			while (blackScreen.color.a < 1) 
 			{
 				blackScreen.color = new Color(0,0,0,blackScreen.color.a + 0.01f);
 				yield return new WaitForSeconds(fadeSpeed);
 			}
-			blackScreen.color = new Color(0,0,0,255);
+			blackScreen.color = new Color(0,0,0,1);
 		}
 		else
 		{

@@ -47,6 +47,7 @@ public class CharacterScript : MonoBehaviour
 
 	private GameObject target;
 	private GameManager gameManager;
+	private IEnumerator attackRoutine;
 	private bool canAttack = true;
 	public bool canMove = true;
 
@@ -75,7 +76,7 @@ public class CharacterScript : MonoBehaviour
 		// missed.
 		if (Input.GetKeyDown(KeyCode.K) || Input.GetButtonDown("Fire1")) 
 		{
-			if (canAttack && characterHealth > 0) StartCoroutine(Attack());
+			if (canAttack && characterHealth > 0) StartCoroutine(attackRoutine = Attack());
 		}
 
 		// Fill runs from 0 to 1; for example, 30 of 100 health shows 0.3. Overheal is clamped only
@@ -93,6 +94,10 @@ public class CharacterScript : MonoBehaviour
 			if (Input.GetAxis("Vertical") != 0)
 			{
 				characterVelocity.z = verticalWalkSpeed * Input.GetAxis("Vertical");
+			}
+			else
+			{
+				characterVelocity.z = 0;
 			}
 			
 			//Update the horizontal position based on input.
@@ -184,7 +189,7 @@ public class CharacterScript : MonoBehaviour
 
 			if (characterSprite.transform.rotation.eulerAngles.y > 180) 
 			{
-				characterSprite.transform.rotation.SetEulerAngles(0,180,0);
+				characterSprite.transform.rotation = Quaternion.Euler(0,180,0);
 			}
 		} 
 
@@ -193,15 +198,16 @@ public class CharacterScript : MonoBehaviour
 			characterDirection = Direction.RIGHT;
 
 			//Smoothly flip until sprite is facing the opposite direction.
-			while (characterSprite.transform.rotation.eulerAngles.y > 0) 
+			while (characterSprite.transform.rotation.eulerAngles.y > 0 && characterSprite.transform.rotation.eulerAngles.y <= 180) 
 			{
 				characterSprite.transform.Rotate(0,-flipSpeed,0);
 				yield return new WaitForFixedUpdate();
 			}
 
-			if (characterSprite.transform.rotation.eulerAngles.y < 0) 
+			// Past 0 the angle wraps to just under 360.
+			if (characterSprite.transform.rotation.eulerAngles.y > 180) 
 			{
-				characterSprite.transform.rotation.SetEulerAngles(0,0,0);
+				characterSprite.transform.rotation = Quaternion.Euler(0,0,0);
 			}
 		}
 
@@ -297,8 +303,9 @@ public class CharacterScript : MonoBehaviour
 			// After a hit, the character cannot move or attack for one second.
 			yield return new WaitForSeconds(1);
 
-			canMove = true;
-			canAttack = true;
+			// A character that died meanwhile stays still.
+			canMove = characterHealth > 0;
+			canAttack = characterHealth > 0;
 		}
 	}
 
@@ -307,7 +314,7 @@ public class CharacterScript : MonoBehaviour
 		//Remove character from play
 		canAttack = false;
 		canMove = false;
-		StopCoroutine(Attack());
+		StopCoroutine(attackRoutine);
 		rigid.velocity = Vector3.zero;
 
 		Debug.Log(transform.name + " has been killed!");

@@ -43,6 +43,7 @@ public class GameManager : MonoBehaviour
         //Goes back to title screen on esc.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
+            Destroy(GameObject.FindGameObjectWithTag("Menu"));
             Application.LoadLevel(0);
         }
     }
@@ -50,7 +51,7 @@ public class GameManager : MonoBehaviour
     //Called by door script if conditions are true.
     public void ClearRoom()
     {
-        roomsCleared++;
+        if (!isLoading) roomsCleared++;
         // The label is one behind the counter: after the first door, roomsCleared is 1 and the
         // label shows 0.
         roomsClearedText.text = "Rooms Cleared: " + (roomsCleared - 1);

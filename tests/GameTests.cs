@@ -86,9 +86,14 @@ public class GameTests
 		Assert.InRange(at.x, -0.1f, 0.1f);
 		Assert.InRange(at.z, 2.9f, 3.1f);
 		Assert.Equal(new Vector3(at.x, 3, -10), Manager.transform.position);
-		Run("hold Horizontal -1", "wait 0.3");
+		Run("hold Horizontal -1", "hold Vertical 0", "wait 0.3");
+		Assert.Equal(at.z, Player.transform.position.z);
 		Assert.Equal(180, Player.characterSprite.transform.rotation.eulerAngles.y);
 		Assert.True(Player.attackHitbox.transform.position.x < Player.transform.position.x);
+		// A turn speed that does not divide 180 passes 0 and stops there.
+		Player.flipSpeed = 40;
+		Run("hold Horizontal 1", "wait 0.3");
+		Assert.Equal(0, Player.characterSprite.transform.rotation.eulerAngles.y);
 	}
 
 	[Fact]
@@ -190,6 +195,7 @@ public class GameTests
 		var output = new StringWriter();
 		System.Console.SetOut(output);
 		StartGame();
+		Run("wait 2");
 		Manager.roomsCleared = 2;
 		Player.characterHealth = 10;
 		Spawn(-5);
@@ -199,6 +205,7 @@ public class GameTests
 		Assert.Equal(2, PlayerPrefs.GetInt("HighScore"));
 		Run("wait 2.5");
 		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal(1, Alpha);
 		Run("wait 0.6");
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.Equal("Best Run: Bob: 2", Leaderboard);
@@ -212,6 +219,8 @@ public class GameTests
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.True(Named("TitleScreen").activeSelf);
 		Assert.False(Play.quit);
+		Run("press Space", "type Cat", "press Return", "wait 0.04");
+		Assert.Equal("Cat", Named("Name").GetComponent<Text>().text);
 	}
 
 	[Fact]

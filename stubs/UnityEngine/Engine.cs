@@ -133,7 +133,11 @@ namespace UnityEngine
 			set => localPosition = up == null ? value : Quaternion.Euler(0, -up.rotation.eulerAngles.y, 0) * (value - up.position);
 		}
 
-		public Quaternion rotation => up == null ? localRotation : up.rotation * localRotation;
+		public Quaternion rotation
+		{
+			get => up == null ? localRotation : up.rotation * localRotation;
+			set => localRotation = up == null ? value : Quaternion.Euler(0, -up.rotation.eulerAngles.y, 0) * value;
+		}
 		public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
 	}
 

@@ -26,7 +26,6 @@ namespace UnityEngine
 		public static Quaternion identity => new Quaternion();
 		public static Quaternion Euler(float x, float y, float z) => new Quaternion { e = new Vector3(x, y, z) };
 		public Vector3 eulerAngles => new Vector3(Wrap(e.x), Wrap(e.y), Wrap(e.z));
-		public void SetEulerAngles(float x, float y, float z) => e = new Vector3(x, y, z);
 		static float Wrap(float a) => (a % 360 + 360) % 360;
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion { e = a.e + b.e };
 
