@@ -7,9 +7,9 @@ public class GameManager : MonoBehaviour
 {
 	public CameraScript camera;
 
-    public UnityEngine.GameObject baseRoom;
-    public UnityEngine.GameObject[] enemies;
-    public UnityEngine.GameObject[] elements;
+    public GameObject baseRoom;
+    public GameObject[] enemies;
+    public GameObject[] elements;
 
     public Transform playerSpawnPosition;
     public Transform enemySpawnPosition1;
