@@ -333,7 +333,7 @@ public class CharacterScript : MonoBehaviour
 				PlayerPrefs.SetString("HighScoreName", name.text);
 			}
 
-			Destroy(GameObject.FindGameObjectWithTag("Menu").gameObject);
+			Destroy(GameObject.FindGameObjectWithTag("Menu"));
 
 			// Waits 3 seconds so the fade and the death tune play before scene 0 loads.
 			yield return new WaitForSeconds(3);
