@@ -314,7 +314,7 @@ public class CharacterScript : MonoBehaviour
 		//Remove character from play
 		canAttack = false;
 		canMove = false;
-		StopCoroutine(attackRoutine);
+		if (attackRoutine != null) StopCoroutine(attackRoutine);
 		rigid.velocity = Vector3.zero;
 
 		Debug.Log(transform.name + " has been killed!");
